@@ -1,0 +1,8 @@
+using UnityEngine;
+public class Quit : MonoBehaviour
+{
+	public void DoIt()
+	{
+		Application.Quit();
+	}
+}

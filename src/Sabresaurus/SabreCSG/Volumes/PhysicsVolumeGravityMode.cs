@@ -1,0 +1,11 @@
+namespace Sabresaurus.SabreCSG.Volumes
+{
+    public enum PhysicsVolumeGravityMode
+    {
+        None,
+        Enable,
+        Disable,
+        ZeroGravity,
+        ZeroGravityRestore
+    }
+}

@@ -1,0 +1,8 @@
+namespace Sabresaurus.SabreCSG.Volumes
+{
+    [System.Serializable]
+    public enum TriggerVolumeTriggerType
+    {
+        UnityEvent
+    }
+}

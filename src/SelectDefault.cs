@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SelectDefault : MonoBehaviour
+{
+    void Start()
+    {
+        GetComponent<Selectable>().Select();
+    }
+}
