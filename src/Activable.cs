@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public abstract class Activable : MonoBehaviour
+{
+	public abstract void Activate();
+
+	public virtual void Deactivate()
+	{
+	}
+}
