@@ -103,9 +103,13 @@ namespace UnityEngine
 			float dt = Time.fixedDeltaTime;
 			var now = new HashSet<(Collider, Collider)>();
 			List<BoxCollider> boxes = Boxes();
-			foreach (BoxCollider own in boxes.Where(b => b.GetComponent<Rigidbody>() != null))
+			foreach (BoxCollider own in boxes)
 			{
 				Rigidbody body = own.GetComponent<Rigidbody>();
+				if (body == null)
+				{
+					continue;
+				}
 				body.velocity = (body.velocity + body.force * dt) * Mathf.Clamp01(1 - body.drag * dt);
 				body.position += body.velocity * dt;
 				body.spin = body.constraints == RigidbodyConstraints.FreezeRotation ? Vector3.zero : body.spin + body.torque * dt;
