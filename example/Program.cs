@@ -47,6 +47,10 @@ public static class Program
 	public static void Run(string line)
 	{
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+		{
+			return;
+		}
 		if (words.Length == 2 && words[0] == "click")
 		{
 			GameObject.Find(words[1])?.GetComponent<Button>()?.onClick.Invoke();

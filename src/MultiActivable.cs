@@ -20,6 +20,7 @@ public class MultiActivable : Activable {
 
 	public override void Deactivate()
 	{
+		StopAllCoroutines();
 		foreach (ActivationEntry entry in activables)
 		{
 			entry.activable.Deactivate();

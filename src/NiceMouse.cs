@@ -302,7 +302,7 @@ public class NiceMouse : MonoBehaviour
 				speedBuildup = Mathf.Clamp01(speedBuildup - 5 * accelerationRate * Time.fixedDeltaTime);
 			}
 		}
-		body.MovePosition(body.position + desiredDir * (backPedaling ? -backpedalFactor : 1) * EffectiveVelocity() * Time.fixedDeltaTime * (1 - (freeFall) * (1f + airSpeedFactor)));
+		body.MovePosition(body.position + desiredDir * (backPedaling ? -backpedalFactor : 1) * EffectiveVelocity() * Time.fixedDeltaTime * (1 - (freeFall) * (1f - airSpeedFactor)));
 	}
 
 	void ApplyRespawn()

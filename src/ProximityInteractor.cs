@@ -26,7 +26,7 @@ public class ProximityInteractor : MonoBehaviour
 	{
 		if (other.CompareTag(othertag))
 		{
-			if (deactivate)
+			if (deactivate && !flipped)
 			{
 				activable.Deactivate();
 			}

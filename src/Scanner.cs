@@ -113,6 +113,10 @@ public class Scanner : MonoBehaviour
 				{
 					targetAnimator.SetBool("lockon", true);
 				}
+				else
+				{
+					targetAnimator.SetBool("lockon", false);
+				}
 			}
 			else
 			{
@@ -123,7 +127,7 @@ public class Scanner : MonoBehaviour
 
 		if (detecting)
 		{
-			if (Physics.Raycast(pivot.scanCamera.transform.position, pivot.scanCamera.transform.forward, out hit, scanRange, scannable, QueryTriggerInteraction.Collide))
+			if (Physics.Raycast(pivot.scanCamera.transform.position, pivot.scanCamera.transform.forward, out hit, scanRange, hittable, QueryTriggerInteraction.Collide))
 			{
 				if(Physics.Raycast(main, hit.distance*1.01f, scannable, QueryTriggerInteraction.Collide))
 				{

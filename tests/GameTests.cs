@@ -40,7 +40,7 @@ public class GameTests
 	public void TitleMenuStartsTheLevelAndQuits()
 	{
 		Program.Start();
-		Play("1");
+		Play("1", "");
 		Assert.Equal("Start", Selectable.selected.gameObject.name);
 		Play("click Quit");
 		Assert.True(Application.quitRequested);
@@ -147,6 +147,8 @@ public class GameTests
 		Level();
 		Play("50 Horizontal=1", "60", "1 Aim=1", "100 Aim=1 Scan=1");
 		Assert.True(Program.pivot.GetComponent<Scanner>().targetAnimator.GetBool("lockon"));
+		Play("50 Aim=1 Horizontal=1");
+		Assert.False(Program.pivot.GetComponent<Scanner>().targetAnimator.GetBool("lockon"));
 		Play("20 Aim=1 Vertical=1");
 		Assert.True(Program.mouse.locked);
 		Assert.False(On("InfoText"));
@@ -163,6 +165,10 @@ public class GameTests
 		Scan("50 Horizontal=1");
 		Assert.Contains("Walls", Program.scanCanvas.infoText.text);
 		Assert.True(On("InfoText"));
+		Level();
+		Program.door.transform.localPosition = new Vector3(1.5f, 1, 0);
+		Scan("50 Horizontal=1");
+		Assert.False(On("InfoText"));
 	}
 
 	[Fact]
@@ -190,6 +196,11 @@ public class GameTests
 		Assert.True(On("Lamp1") && !On("Lamp2"));
 		Play("50");
 		Assert.True(On("Lamp2"));
+		Level();
+		Play("52");
+		GameObject.Find("Lamps").GetComponent<MultiActivable>().Deactivate();
+		Play("50");
+		Assert.False(On("Lamp1") || On("Lamp2"));
 		Play("25 Horizontal=-1", "150 Vertical=1");
 		Assert.True(Position.x > 50);
 	}
@@ -197,7 +208,7 @@ public class GameTests
 	[Theory]
 	[InlineData(false, true, false, true, false)]
 	[InlineData(true, false, false, false, true)]
-	[InlineData(true, true, true, false, false)]
+	[InlineData(true, true, true, false, true)]
 	public void ProximityInteractorActivatesAndDeactivatesOnEnterAndExit(bool flipped, bool deactivate, bool before, bool onPad, bool afterPad)
 	{
 		Level();
@@ -212,7 +223,7 @@ public class GameTests
 		}
 		Play("25 Horizontal=-1", "125 Vertical=1");
 		Assert.Equal(onPad, On("Lamp1"));
-		Play("50 Vertical=1");
+		Play("120 Vertical=1");
 		Assert.Equal(afterPad, On("Lamp1"));
 		Assert.False(On("Lamp2"));
 	}

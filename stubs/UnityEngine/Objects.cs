@@ -118,6 +118,7 @@ namespace UnityEngine
 		[NonSerialized]
 		internal int state;
 		public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
+		public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.behaviour == this);
 	}
 
 	public class WaitForSeconds
@@ -170,7 +171,7 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<MonoBehaviour> pending = new List<MonoBehaviour>();
 		internal static List<GameObject> destroying = new List<GameObject>();
-		static List<(MonoBehaviour behaviour, IEnumerator routine, float time, int frame)> routines = new List<(MonoBehaviour, IEnumerator, float, int)>();
+		internal static List<(MonoBehaviour behaviour, IEnumerator routine, float time, int frame)> routines = new List<(MonoBehaviour, IEnumerator, float, int)>();
 
 		public static void Frame()
 		{
