@@ -96,8 +96,6 @@ public class Scanner : MonoBehaviour
 		}
 		s.Scanned();
 		source.PlayOneShot(scannedClip);
-		return;
-
 	}
 
 	void FixedUpdate()
